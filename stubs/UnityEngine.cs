@@ -39,8 +39,9 @@ namespace UnityEngine
 		{
 			Dictionary<Object, Object> map = new Dictionary<Object, Object>();
 			GameObject copy = Copy((GameObject)original, null, map);
-			foreach(KeyValuePair<Object, Object> pair in map){
-				for(Type t = pair.Key.GetType(); pair.Key is Component && !(pair.Key is Transform) && t != typeof(MonoBehaviour) && t != typeof(Component); t = t.BaseType){
+			// Field values are copied, the engine's own state excepted; a reference into the original points to its copy.
+			foreach(KeyValuePair<Object, Object> pair in map.Where(p => p.Key is Component && !(p.Key is Transform))){
+				for(Type t = pair.Key.GetType(); t != typeof(MonoBehaviour) && t != typeof(Component); t = t.BaseType){
 					foreach(FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)){
 						object v = f.GetValue(pair.Key);
 						f.SetValue(pair.Value, v is Object o && map.ContainsKey(o) ? map[o] : v);
