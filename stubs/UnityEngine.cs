@@ -247,7 +247,7 @@ namespace UnityEngine
 		static List<Timer> timers = new List<Timer>();
 		static Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
 		static GameObject pressed;
-		public static int frame;
+		internal static int frame;
 		public static GameObject pointer;
 		public static bool quit;
 
