@@ -163,11 +163,10 @@ public static class Host
 		for(Transform t = g.transform.parent; t != null; t = t.parent){
 			path = t.gameObject.name + "/" + path;
 		}
-		Vector3 p = g.transform.position;
 		Vector3 s = g.transform.localScale;
-		string line = string.Format(CultureInfo.InvariantCulture, "{0} ({1:0.00}, {2:0.00}, {3:0.00})", path, p.x, p.y, p.z);
+		string line = path + " " + Format(g.transform.position);
 		if(s.x != 1 || s.y != 1 || s.z != 1){
-			line += string.Format(CultureInfo.InvariantCulture, " scale ({0:0.00}, {1:0.00}, {2:0.00})", s.x, s.y, s.z);
+			line += " scale " + Format(s);
 		}
 		Text text = g.GetComponent<Text>();
 		SpriteRenderer sprite = g.GetComponent<SpriteRenderer>();
@@ -181,6 +180,8 @@ public static class Host
 		}
 		Console.WriteLine(line);
 	}
+
+	static string Format(Vector3 v) => string.Format(CultureInfo.InvariantCulture, "({0:0.00}, {1:0.00}, {2:0.00})", v.x, v.y, v.z);
 
 	static GameObject Find(string name)
 	{
