@@ -115,7 +115,7 @@ public class AdmobManager : MonoBehaviour
 
 	private void LoadInterstital()
     {
-        if (!isPremium||    AdMobAndroid.isInterstitialReady())
+        if (!isPremium && !AdMobAndroid.isInterstitialReady())
            AdMobAndroid.requestInterstitial(fullScreenBunnerAndroid);
 	}
 
