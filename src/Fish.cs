@@ -91,5 +91,10 @@ public class Fish : MonoBehaviour {
 		}
 	}
 
+	// A fish destroyed while held gets no OnMouseUp, so the press ends here.
+	private void OnDestroy() {
+		isFishPressed = false;
+	}
+
 
 }

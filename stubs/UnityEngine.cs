@@ -158,6 +158,7 @@ namespace UnityEngine
 
 		internal void Kill()
 		{
+			components.OfType<MonoBehaviour>().Where(b => b.awoken).ToList().ForEach(b => Engine.Call(b, "OnDestroy"));
 			destroyed = true;
 			components.ForEach(c => c.destroyed = true);
 			transform.children.ForEach(c => c.gameObject.Kill());
