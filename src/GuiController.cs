@@ -56,14 +56,14 @@ public class GuiController : MonoBehaviour
 		foreach(GameObject g in windows){
 			if(window == g){
 				window.SetActive(true);
-				// Stops any running tween first so it can't drag the window away from the -16
+				// Stops any running tween first so it can't drag the window away from the -hideY
 				// start.
 				iTween.Stop(window);
-				window.transform.position = Vector3.up * -16f;
+				window.transform.position = Vector3.up * -hideY;
 			}
-			// The chosen window rises from -16 to 0 while the others leave to 16. After `time`
+			// The chosen window rises from -hideY to 0 while the others leave to hideY. After `time`
 			// seconds the others are deactivated.
-			iTween.MoveTo(g, iTween.Hash("y", window == g ? 0 : 16, "time", time, "easetype", window == g ? iTween.EaseType.easeOutSine : iTween.EaseType.easeInSine));
+			iTween.MoveTo(g, iTween.Hash("y", window == g ? 0 : hideY, "time", time, "easetype", window == g ? iTween.EaseType.easeOutSine : iTween.EaseType.easeInSine));
 		}
 		yield return new WaitForSeconds(time);
 		foreach(GameObject g in windows){
