@@ -102,7 +102,7 @@ public class GameController : MonoBehaviour
 			for(int i=0; i<2; i++){
 				// Spawned 15 units above the final spot and tweened down; final y values are -1.85
 				// and +1.85.
-				GameObject sm  = Instantiate(fishesPrefab[i], new Vector3(0, 15-dist + i * dist,0), new Quaternion(0,0,0,1)) as GameObject;
+				GameObject sm  = Instantiate(fishesPrefab[i], new Vector3(0, 15-dist + i * dist,0), Quaternion.identity) as GameObject;
 				sm.transform.parent = fishConteiner.transform;
 				sm.GetComponent<Fish>().defPos = new Vector3(0, -dist * 0.5f + i * dist,0);
 				iTween.MoveTo(sm, iTween.Hash("y", -dist * 0.5f + i * dist, "time", 1f, "easetype", iTween.EaseType.easeOutSine, "delay", 0.3f  + i * 0.1f));
@@ -114,7 +114,7 @@ public class GameController : MonoBehaviour
 			for(int i=0; i<4; i++){
 				// (i*dist)%(2*dist) gives x offsets 0, 2.7, 0, 2.7, so the grid is x ±1.35 with
 				// the top row for i 0-1. Fish start 15 units to the right.
-				GameObject sm  = Instantiate(fishesPrefab[i], new Vector3(15 - dist * 0.5f + i * dist % (dist * 2), dist * (i > 1 ? -0.5f : 0.5f),0), new Quaternion(0,0,0,1)) as GameObject;
+				GameObject sm  = Instantiate(fishesPrefab[i], new Vector3(15 - dist * 0.5f + i * dist % (dist * 2), dist * (i > 1 ? -0.5f : 0.5f),0), Quaternion.identity) as GameObject;
 				sm.transform.parent = fishConteiner.transform;
 				sm.GetComponent<Fish>().defPos =  new Vector3(-dist * 0.5f + i * dist % (dist * 2), dist * (i > 1 ? -0.5f : 0.5f),0);
 				iTween.MoveTo(sm, iTween.Hash("x", -dist * 0.5f + i * dist % (dist * 2), "time", 1f, "easetype", iTween.EaseType.easeOutSine, "delay", 0.3f  + i * 0.1f));
@@ -123,7 +123,7 @@ public class GameController : MonoBehaviour
 			targetFish =  Instantiate(fishesPrefab[Random.Range(0, hardPositions.Length)]) as GameObject;
 			float dist = 3;
 			for(int i=0; i<hardPositions.Length; i++){
-				GameObject sm  = Instantiate(fishesPrefab[i], new Vector3(15 + hardPositions[i].transform.position.x, hardPositions[i].transform.position.y, 0), new Quaternion(0,0,0,1)) as GameObject;
+				GameObject sm  = Instantiate(fishesPrefab[i], new Vector3(15 + hardPositions[i].transform.position.x, hardPositions[i].transform.position.y, 0), Quaternion.identity) as GameObject;
 				sm.transform.parent = fishConteiner.transform;
 				sm.GetComponent<Fish>().defPos =  new Vector3(hardPositions[i].transform.position.x, hardPositions[i].transform.position.y,0);
 				sm.transform.localScale = new Vector3(0.9f, 0.9f, 0.9f);

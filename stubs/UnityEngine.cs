@@ -425,6 +425,8 @@ namespace UnityEngine
 		public Quaternion(float x, float y, float z, float w)
 		{
 		}
+
+		public static Quaternion identity => new Quaternion(0, 0, 0, 1);
 	}
 
 	public static class Random
