@@ -30,8 +30,8 @@ public class BubblesFX : MonoBehaviour
 		float step = (rightSide.position.x - leftSide.position.x) / 20;
 		while(Time.time - startTime < fxGenerateTime){
 			for(float i=leftSide.position.x; i<rightSide.position.x; i+=step){
-				GameObject bg = Instantiate(bubblePrefab, new Vector3(i + (Random.Range(-step * 0.5f, step * 0.5f)), -6 + (Random.Range(-step * 0.5f, step * 0.5f)), 0), Quaternion.identity) as GameObject;
-				bg.transform.localScale = bg.transform.localScale * Random.Range(0.5f, 1);
+				GameObject bubble = Instantiate(bubblePrefab, new Vector3(i + (Random.Range(-step * 0.5f, step * 0.5f)), -6 + (Random.Range(-step * 0.5f, step * 0.5f)), 0), Quaternion.identity) as GameObject;
+				bubble.transform.localScale = bubble.transform.localScale * Random.Range(0.5f, 1);
 			}
 			yield return new WaitForSeconds(0.1f);
 		}

@@ -102,10 +102,10 @@ public class GameController : MonoBehaviour
 			for(int i=0; i<2; i++){
 				// Spawned 15 units above the final spot and tweened down; final y values are -1.85
 				// and +1.85.
-				GameObject sm  = Instantiate(fishesPrefab[i], new Vector3(0, 15-dist + i * dist,0), Quaternion.identity) as GameObject;
-				sm.transform.parent = fishConteiner.transform;
-				sm.GetComponent<Fish>().defPos = new Vector3(0, -dist * 0.5f + i * dist,0);
-				iTween.MoveTo(sm, iTween.Hash("y", -dist * 0.5f + i * dist, "time", 1f, "easetype", iTween.EaseType.easeOutSine, "delay", 0.3f  + i * 0.1f));
+				GameObject fish  = Instantiate(fishesPrefab[i], new Vector3(0, 15-dist + i * dist,0), Quaternion.identity) as GameObject;
+				fish.transform.parent = fishConteiner.transform;
+				fish.GetComponent<Fish>().defPos = new Vector3(0, -dist * 0.5f + i * dist,0);
+				iTween.MoveTo(fish, iTween.Hash("y", -dist * 0.5f + i * dist, "time", 1f, "easetype", iTween.EaseType.easeOutSine, "delay", 0.3f  + i * 0.1f));
 			}
 
 		}else if(levelDifficulty == Difficulty.NORMAL){
@@ -114,20 +114,20 @@ public class GameController : MonoBehaviour
 			for(int i=0; i<4; i++){
 				// (i*dist)%(2*dist) gives x offsets 0, 2.7, 0, 2.7, so the grid is x ±1.35 with
 				// the top row for i 0-1. Fish start 15 units to the right.
-				GameObject sm  = Instantiate(fishesPrefab[i], new Vector3(15 - dist * 0.5f + i * dist % (dist * 2), dist * (i > 1 ? -0.5f : 0.5f),0), Quaternion.identity) as GameObject;
-				sm.transform.parent = fishConteiner.transform;
-				sm.GetComponent<Fish>().defPos =  new Vector3(-dist * 0.5f + i * dist % (dist * 2), dist * (i > 1 ? -0.5f : 0.5f),0);
-				iTween.MoveTo(sm, iTween.Hash("x", -dist * 0.5f + i * dist % (dist * 2), "time", 1f, "easetype", iTween.EaseType.easeOutSine, "delay", 0.3f  + i * 0.1f));
+				GameObject fish  = Instantiate(fishesPrefab[i], new Vector3(15 - dist * 0.5f + i * dist % (dist * 2), dist * (i > 1 ? -0.5f : 0.5f),0), Quaternion.identity) as GameObject;
+				fish.transform.parent = fishConteiner.transform;
+				fish.GetComponent<Fish>().defPos =  new Vector3(-dist * 0.5f + i * dist % (dist * 2), dist * (i > 1 ? -0.5f : 0.5f),0);
+				iTween.MoveTo(fish, iTween.Hash("x", -dist * 0.5f + i * dist % (dist * 2), "time", 1f, "easetype", iTween.EaseType.easeOutSine, "delay", 0.3f  + i * 0.1f));
 			}
 		}else{
 			targetFish =  Instantiate(fishesPrefab[Random.Range(0, hardPositions.Length)]) as GameObject;
 			float dist = 3;
 			for(int i=0; i<hardPositions.Length; i++){
-				GameObject sm  = Instantiate(fishesPrefab[i], new Vector3(15 + hardPositions[i].transform.position.x, hardPositions[i].transform.position.y, 0), Quaternion.identity) as GameObject;
-				sm.transform.parent = fishConteiner.transform;
-				sm.GetComponent<Fish>().defPos =  new Vector3(hardPositions[i].transform.position.x, hardPositions[i].transform.position.y,0);
-				sm.transform.localScale = new Vector3(0.9f, 0.9f, 0.9f);
-				iTween.MoveTo(sm, iTween.Hash("x", hardPositions[i].transform.position.x, "time", 1f, "easetype", iTween.EaseType.easeOutSine, "delay", 0.3f  + i * 0.1f));
+				GameObject fish  = Instantiate(fishesPrefab[i], new Vector3(15 + hardPositions[i].transform.position.x, hardPositions[i].transform.position.y, 0), Quaternion.identity) as GameObject;
+				fish.transform.parent = fishConteiner.transform;
+				fish.GetComponent<Fish>().defPos =  new Vector3(hardPositions[i].transform.position.x, hardPositions[i].transform.position.y,0);
+				fish.transform.localScale = new Vector3(0.9f, 0.9f, 0.9f);
+				iTween.MoveTo(fish, iTween.Hash("x", hardPositions[i].transform.position.x, "time", 1f, "easetype", iTween.EaseType.easeOutSine, "delay", 0.3f  + i * 0.1f));
 			}
 		}
 		targetFish.transform.SetParent(fishConteiner.transform);

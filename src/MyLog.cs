@@ -62,8 +62,8 @@ public class MyLog : MonoBehaviour
 		while (myLogQueue.Count > maxLines)
 			myLogQueue.Dequeue();
 		myLog = string.Empty;
-		foreach (string mylog in myLogQueue) {
-			myLog += TruncateAtWord(mylog, 50) + "\n";
+		foreach (string logLine in myLogQueue) {
+			myLog += TruncateAtWord(logLine, 50) + "\n";
 		}
 
 	}

@@ -11,7 +11,7 @@ public class SimpleButton : MonoBehaviour
 	/// <summary>
 	/// Position before the 0.1 press offset, restored on release.
 	/// </summary>
-	private Vector3 prevY;
+	private Vector3 prevPos;
 	void Update ()
 	{
 
@@ -23,7 +23,7 @@ public class SimpleButton : MonoBehaviour
 		if(isLocked){
 			return;
 		}
-			transform.localPosition = prevY;
+			transform.localPosition = prevPos;
 
 	}
 
@@ -32,7 +32,7 @@ public class SimpleButton : MonoBehaviour
 		if(isLocked){
 			return;
 		}
-		transform.localPosition = prevY;
+		transform.localPosition = prevPos;
 		// Click sound and animation still play when the send is blocked by an empty message or the
 		// GUI lock.
 		if(messageTarget != null && message != string.Empty && !GuiController.isMouseLecked){
@@ -55,7 +55,7 @@ public class SimpleButton : MonoBehaviour
 		if(isLocked){
 			return;
 		}
-		prevY = transform.localPosition;
+		prevPos = transform.localPosition;
 		transform.localPosition -= Vector3.up * 0.1f;
 	}
 
