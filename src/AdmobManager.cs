@@ -144,10 +144,7 @@ public class AdmobManager : MonoBehaviour
         // The gap must be strictly greater than the cooldown, so a gap equal to showNotOftenSec is
         // still refused.
         bool ok = Time.fixedTime - lastShowTime > showNotOftenSec;
-        bool interstitialReady = false;
-
-
-	    interstitialReady = AdMobAndroid.isInterstitialReady();
+        bool interstitialReady = AdMobAndroid.isInterstitialReady();
         if (ok || showImmediately)
         {
             print("SHOW FS");

@@ -175,8 +175,7 @@ public class GameController : MonoBehaviour
 			// In-place shuffle that swaps each slot with a random one.
 			int k = Random.Range(0, fishesPrefab.Length);
 			GameObject buf = fishesPrefab[k];
-			GameObject buf2 = fishesPrefab[i];
-			fishesPrefab[k] = buf2;
+			fishesPrefab[k] = fishesPrefab[i];
 			fishesPrefab[i] = buf;
 		}
 	}

@@ -21,7 +21,7 @@ public class MyLog : MonoBehaviour
 
 	void OnEnable ()
 	{
-		Application.RegisterLogCallback(new Application.LogCallback(HandleLog));
+		Application.RegisterLogCallback(HandleLog);
 		hide(false);
 	}
 
