@@ -422,11 +422,7 @@ namespace UnityEngine
 
 	public struct Quaternion
 	{
-		public Quaternion(float x, float y, float z, float w)
-		{
-		}
-
-		public static Quaternion identity => new Quaternion(0, 0, 0, 1);
+		public static Quaternion identity => new Quaternion();
 	}
 
 	public static class Random
